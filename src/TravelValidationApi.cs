@@ -20,7 +20,7 @@ namespace Pathoschild.Stardew.CentralStation
     /// </summary>
     public sealed class TravelValidationApi
     {
-        private const string StationLocation = "dortatro.QuantumFarm.Travel_CentralStation";
+        internal const string StationLocation = "dortatro.QuantumFarm.Travel_CentralStation";
         private readonly IModHelper Helper;
         private readonly StopManager StopManager;
 
@@ -85,7 +85,7 @@ namespace Pathoschild.Stardew.CentralStation
             // Passes if at least one stop on any of the three networks survives the availability
             // filter.
             bool destination = this.StopManager.GetAvailableStops(StopNetworks.Train | StopNetworks.Bus | StopNetworks.Boat).Any();
-            bool returnWarp = HasReturnWarp(map);
+            bool returnWarp = HasReturnWarp(map, out _);
             // The map must also have at least three layers.
             bool passed = locationRegistered && exactStops && exactConditions && progressionBehaves && destination
                 && map.Layers.Count >= 3 && returnWarp;
@@ -185,9 +185,9 @@ namespace Pathoschild.Stardew.CentralStation
 
         /// <summary>
         /// Scans every tile on every layer for an Action property containing the station ID, using
-        /// an ordinal substring match. Returns false for a map with no layers.
+        /// an ordinal substring match, and gives that tile. Returns false for a map with no layers.
         /// </summary>
-        private static bool HasReturnWarp(Map map)
+        internal static bool HasReturnWarp(Map map, out Point actionTile)
         {
             foreach (Layer layer in map.Layers)
             {
@@ -198,10 +198,14 @@ namespace Pathoschild.Stardew.CentralStation
                         if (layer.Tiles[x, y] is { } tile
                             && tile.Properties.TryGetValue("Action", out PropertyValue action)
                             && action.ToString().Contains(StationLocation, StringComparison.Ordinal))
+                        {
+                            actionTile = new Point(x, y);
                             return true;
+                        }
                     }
                 }
             }
+            actionTile = default;
             return false;
         }
     }

@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using System.Linq;
+using Pathoschild.Stardew.CentralStation.Framework.ContentModels;
+using StardewModdingAPI;
+using StardewValley;
+
+namespace Pathoschild.Stardew.CentralStation.Framework
+{
+    internal sealed class StopManager
+    {
+        public const string StopsAsset = "Mods/dortatro.QuantumFarm.Travel/Stops";
+        private readonly IModHelper Helper;
+
+        public StopManager(IModHelper helper)
+        {
+            this.Helper = helper;
+        }
+
+        /// <summary>
+        /// Gives the stops that share a network, have a valid ID (its owner, before the first
+        /// underscore, is registered when loaded), pass their condition and don't lead here.
+        /// </summary>
+        public IEnumerable<KeyValuePair<string, StopModel>> GetAvailableStops(StopNetworks networks)
+        {
+            return this.Helper.GameContent.Load<Dictionary<string, StopModel>>(StopsAsset).Where(pair =>
+                (pair.Value.Network & networks) != 0
+                && ContentIdPolicy.IsValid(pair.Key, this.Helper.ModRegistry.IsLoaded(pair.Key.Split('_')[0]))
+                && GameStateQuery.CheckConditions(pair.Value.Condition, Game1.currentLocation, Game1.player)
+                && pair.Value.ToLocation != Game1.currentLocation.Name);
+        }
+    }
+}
