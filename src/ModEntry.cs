@@ -9,9 +9,7 @@ using StardewModdingAPI.Events;
 using StardewValley;
 using StardewValley.GameData.Locations;
 using xTile;
-using xTile.Dimensions;
 using xTile.Layers;
-using xTile.Tiles;
 
 namespace Pathoschild.Stardew.CentralStation
 {
@@ -20,7 +18,7 @@ namespace Pathoschild.Stardew.CentralStation
         private const string StationId = TravelValidationApi.StationLocation;
         private const string MapAsset = "Maps/dortatro.QuantumFarm.Travel";
 
-        /// <summary>The tile in front of the bus door on the game's BusStop map.</summary>
+        /// <summary>The bus door tile on the game's BusStop map.</summary>
         private static readonly Point BusDoorTile = new(12, 10);
 
         private StopManager StopManager;
@@ -37,24 +35,22 @@ namespace Pathoschild.Stardew.CentralStation
             return new TravelValidationApi(this.Helper, this.StopManager);
         }
 
-        /// <summary>Adds the station's location data, its map and the default stops on every load.</summary>
         private void OnAssetRequested(object sender, AssetRequestedEventArgs e)
         {
             if (e.NameWithoutLocale.IsEquivalentTo("Data/Locations"))
-                e.Edit(asset => asset.GetData<Dictionary<string, LocationData>>()[StationId] = new LocationData { CreateOnLoad = new CreateLocationData { MapPath = MapAsset } });
+                e.Edit(asset => asset.GetData<Dictionary<string, LocationData>>()[StationId] = new() { CreateOnLoad = new() { MapPath = MapAsset } });
             else if (e.NameWithoutLocale.IsEquivalentTo(MapAsset))
                 e.LoadFrom(BuildMap, AssetLoadPriority.Exclusive);
             else if (e.NameWithoutLocale.IsEquivalentTo(StopManager.StopsAsset))
                 e.LoadFrom(BuildStops, AssetLoadPriority.Exclusive);
         }
 
-        /// <summary>Builds the station's blank placeholder map, whose one Buildings tile is the ticket action.</summary>
         private static Map BuildMap()
         {
             Map map = new();
             foreach (string layerId in new[] { "Back", "Buildings", "Front" })
-                map.AddLayer(new Layer(layerId, new Size(10, 10)));
-            map.GetLayer("Buildings").Tiles[5, 3] = new Tile { Properties = { ["Action"] = StationId } };
+                map.Layers.Add(new Layer(layerId, 10, 10));
+            map.Layers[1].Tiles[5, 3] = new Tile { Properties = { ["Action"] = new(StationId) } };
             return map;
         }
 
@@ -71,26 +67,24 @@ namespace Pathoschild.Stardew.CentralStation
             };
         }
 
-        /// <summary>Opens the ticket menu: the stops available on every network, each with its fare.</summary>
         private bool OnTicketAction(GameLocation location, string[] args, Farmer who, Point tile)
         {
             Dictionary<string, StopModel> stops = new(this.StopManager.GetAvailableStops(StopNetworks.Train | StopNetworks.Bus | StopNetworks.Boat));
             location.createQuestionDialogue(
-                "Where would you like to go?",
+                "Where to?",
                 stops.Select(pair => new Response(pair.Key, $"{pair.Value.ToLocation} ({pair.Value.Cost}g)")).ToArray(),
                 (farmer, answer) => this.Travel(farmer, stops[answer]));
             return true;
         }
 
-        /// <summary>Charges the fare and warps the player to the stop, unless the player can't pay it.</summary>
         private void Travel(Farmer who, StopModel stop)
         {
             if (who.Money < stop.Cost)
             {
-                Game1.drawObjectDialogue($"You need {stop.Cost}g for a ticket to {stop.ToLocation}.");
+                Game1.drawObjectDialogue($"You need {stop.Cost}g for this ticket.");
                 return;
             }
-            Point? belowTicket = TravelValidationApi.HasReturnWarp(Game1.getLocationFromName(stop.ToLocation).Map, out Point ticket) ? new Point(ticket.X, ticket.Y + 1) : null;
+            Point? belowTicket = TravelValidationApi.HasReturnWarp(Game1.getLocationFromName(stop.ToLocation).Map, out Point ticket) ? ticket + new Point(0, 1) : null;
             Point? busDoor = stop.Network.HasFlag(StopNetworks.Bus) && stop.ToLocation == "BusStop" ? BusDoorTile : null;
             Point tile = TravelArrivalPolicy.Choose(stop.ToTile, belowTicket, busDoor, GameLocation.GetData(stop.ToLocation)?.DefaultArrivalTile ?? Point.Zero);
             who.Money -= stop.Cost;

@@ -185,7 +185,7 @@ namespace Pathoschild.Stardew.CentralStation
 
         /// <summary>
         /// Scans every tile on every layer for an Action property containing the station ID, using
-        /// an ordinal substring match, and gives that tile. Returns false for a map with no layers.
+        /// an ordinal substring match. Returns false for a map with no layers.
         /// </summary>
         internal static bool HasReturnWarp(Map map, out Point actionTile)
         {

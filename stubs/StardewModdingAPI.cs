@@ -1,6 +1,4 @@
-// Stand-in for the mod loader (SMAPI): the Mod base class and one helper, shared by every mod, for
-// the loaded-mod registry and the content pipeline. Each load raises AssetRequested (no cache), then
-// applies the requested load, else an empty asset, and the requested edits.
+// Stand-in for the mod loader (SMAPI): every content load raises AssetRequested, with no cache.
 using System;
 using System.Collections.Generic;
 using StardewModdingAPI.Events;
@@ -29,9 +27,7 @@ namespace StardewModdingAPI
     {
         private static event EventHandler<AssetRequestedEventArgs> Requested;
 
-        /// <summary>The unique IDs of the mods that the loader has loaded.</summary>
         public static HashSet<string> LoadedMods { get; } = new();
-
         public ModHelper Events => this;
         public ModHelper Content => this;
         public ModHelper GameContent => this;
@@ -43,7 +39,7 @@ namespace StardewModdingAPI
 
         public T Load<T>(string assetName)
         {
-            AssetRequestedEventArgs e = new(assetName);
+            AssetRequestedEventArgs e = new() { NameWithoutLocale = new AssetName(assetName) };
             Requested?.Invoke(null, e);
             AssetData asset = new() { Data = e.Loader?.Invoke() ?? Activator.CreateInstance(typeof(T)) };
             e.Edits.ForEach(edit => edit(asset));
@@ -59,9 +55,7 @@ namespace StardewModdingAPI.Events
         internal readonly List<Action<AssetData>> Edits = new();
         internal Func<object> Loader;
 
-        internal AssetRequestedEventArgs(string name) => this.NameWithoutLocale = new AssetName(name);
-
-        public AssetName NameWithoutLocale { get; }
+        public AssetName NameWithoutLocale { get; init; }
 
         public void LoadFrom(Func<object> load, AssetLoadPriority priority) => this.Loader = load;
 
@@ -70,7 +64,7 @@ namespace StardewModdingAPI.Events
 
     public sealed record AssetName(string Name)
     {
-        public bool IsEquivalentTo(string assetName) => string.Equals(this.Name, assetName, StringComparison.OrdinalIgnoreCase);
+        public bool IsEquivalentTo(string name) => string.Equals(this.Name, name, StringComparison.OrdinalIgnoreCase);
     }
 
     public sealed class AssetData

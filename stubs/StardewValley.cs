@@ -1,5 +1,4 @@
-// Stand-in for the game (Stardew Valley, its game data and Netcode): one player, locations made on
-// first use by name, tile actions, a question dialogue, warping and the stops' game-state queries.
+// Stand-in for the game (Stardew Valley, its game data and Netcode), with one player.
 using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
@@ -7,7 +6,6 @@ using Netcode;
 using StardewModdingAPI;
 using StardewValley.GameData.Locations;
 using xTile;
-using xTile.Dimensions;
 
 namespace Netcode
 {
@@ -48,11 +46,11 @@ namespace StardewValley
             return location;
         }
 
-        public static void warpFarmer(string locationName, int tileX, int tileY, int facingDirectionAfterWarp)
+        public static void warpFarmer(string locationName, int tileX, int tileY, int facingDirection)
         {
             currentLocation = getLocationFromName(locationName);
             player.TilePoint = new Point(tileX, tileY);
-            player.FacingDirection = facingDirectionAfterWarp;
+            player.FacingDirection = facingDirection;
         }
 
         public static void drawObjectDialogue(string dialogue) => Console.WriteLine(dialogue);
@@ -80,11 +78,7 @@ namespace StardewValley
         private static readonly Dictionary<string, Func<GameLocation, string[], Farmer, Point, bool>> TileActions = new();
         private Action<Farmer, string> AfterQuestion;
 
-        public GameLocation(string mapPath, string name)
-        {
-            this.Name = name;
-            this.Map = Game1.content.Load<Map>(mapPath);
-        }
+        public GameLocation(string mapPath, string name) => (this.Name, this.Map) = (name, Game1.content.Load<Map>(mapPath));
 
         public string Name { get; }
         public Map Map { get; }
@@ -93,28 +87,22 @@ namespace StardewValley
 
         public static void RegisterTileAction(string key, Func<GameLocation, string[], Farmer, Point, bool> action) => TileActions[key] = action;
 
-        /// <summary>Runs the tile action named by the action string's first word.</summary>
-        public bool performAction(string fullActionString, Farmer who, Location tileLocation)
-        {
-            string[] args = fullActionString.Split(' ');
-            return TileActions[args[0]](this, args, who, new Point(tileLocation.X, tileLocation.Y));
-        }
+        public bool performAction(string action, Farmer who, Point tile) => TileActions[action.Split(' ')[0]](this, action.Split(' '), who, tile);
 
-        public void createQuestionDialogue(string question, Response[] answerChoices, Action<Farmer, string> afterDialogueBehavior)
+        public void createQuestionDialogue(string question, Response[] answerChoices, Action<Farmer, string> afterQuestion)
         {
             Game1.questionChoices = answerChoices;
-            this.AfterQuestion = afterDialogueBehavior;
+            this.AfterQuestion = afterQuestion;
         }
 
-        public void answerDialogue(Response answer) => this.AfterQuestion(Game1.player, answer.responseKey);
+        public void answerDialogue(string responseKey) => this.AfterQuestion(Game1.player, responseKey);
     }
 
     public static class GameStateQuery
     {
-        /// <summary>Blank passes; the stops' queries are checked against the player's mail and days played.</summary>
-        public static bool CheckConditions(string queryString, GameLocation location, Farmer player)
+        public static bool CheckConditions(string query, GameLocation location, Farmer player)
         {
-            string[] args = (queryString ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            string[] args = (query ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
             return args.Length == 0 || args[0] switch
             {
                 "PLAYER_HAS_MAIL" => HasMail(args[1] == "Host" ? Game1.MasterPlayer : player, args[2]),
@@ -123,6 +111,6 @@ namespace StardewValley
             };
         }
 
-        private static bool HasMail(Farmer player, string mailId) => player.mailReceived.Contains(mailId) || player.mailbox.Contains(mailId) || player.mailForTomorrow.Contains(mailId);
+        private static bool HasMail(Farmer who, string id) => who.mailReceived.Contains(id) || who.mailbox.Contains(id) || who.mailForTomorrow.Contains(id);
     }
 }

@@ -16,10 +16,6 @@ namespace Pathoschild.Stardew.CentralStation.Framework
             this.Helper = helper;
         }
 
-        /// <summary>
-        /// Gives the stops that share a network, have a valid ID (its owner, before the first
-        /// underscore, is registered when loaded), pass their condition and don't lead here.
-        /// </summary>
         public IEnumerable<KeyValuePair<string, StopModel>> GetAvailableStops(StopNetworks networks)
         {
             return this.Helper.GameContent.Load<Dictionary<string, StopModel>>(StopsAsset).Where(pair =>

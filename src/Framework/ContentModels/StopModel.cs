@@ -1,3 +1,4 @@
+using System;
 using Microsoft.Xna.Framework;
 
 namespace Pathoschild.Stardew.CentralStation.Framework.ContentModels
@@ -8,12 +9,18 @@ namespace Pathoschild.Stardew.CentralStation.Framework.ContentModels
         public StopNetworks Network { get; set; }
         public int Cost { get; set; }
 
-        /// <summary>A game-state query that must pass for the stop to be offered.</summary>
         public string Condition { get; set; }
 
-        /// <summary>The arrival tile, or null to let <see cref="TravelArrivalPolicy"/> pick one.</summary>
         public Point? ToTile { get; set; }
 
         public string ToFacingDirection { get; set; } = "down";
+    }
+
+    [Flags]
+    internal enum StopNetworks
+    {
+        Train = 1,
+        Bus = 2,
+        Boat = 4
     }
 }
