@@ -87,7 +87,11 @@ namespace StardewValley
 
         public static void RegisterTileAction(string key, Func<GameLocation, string[], Farmer, Point, bool> action) => TileActions[key] = action;
 
-        public bool performAction(string action, Farmer who, Point tile) => TileActions[action.Split(' ')[0]](this, action.Split(' '), who, tile);
+        public bool performAction(string action, Farmer who, Point tile)
+        {
+            string[] args = action.Split(' ');
+            return TileActions[args[0]](this, args, who, tile);
+        }
 
         public void createQuestionDialogue(string question, Response[] answerChoices, Action<Farmer, string> afterQuestion)
         {
