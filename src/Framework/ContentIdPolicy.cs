@@ -11,8 +11,7 @@ namespace Pathoschild.Stardew.CentralStation.Framework
         public static bool IsValid(string id, bool hasRegisteredOwner, bool allowHostedOwnerId = false)
         {
             return hasRegisteredOwner || (allowHostedOwnerId && id.Equals(HostedTravelId, System.StringComparison.Ordinal))
-                ? true
-                : id.StartsWith(HostedTravelId + "_", System.StringComparison.Ordinal);
+                || id.StartsWith(HostedTravelId + "_", System.StringComparison.Ordinal);
         }
     }
 }
