@@ -156,10 +156,10 @@ namespace Pathoschild.Stardew.CentralStation
                 // The condition is expected to fail at 31 days played and pass at 32, which pins
                 // that boundary.
                 Game1.stats.DaysPlayed = 31u;
-                bool onCooldown = !GameStateQuery.CheckConditions("LOCATION_ACCESSIBLE Railroad", Game1.currentLocation, Game1.player);
+                bool locked = !GameStateQuery.CheckConditions("LOCATION_ACCESSIBLE Railroad", Game1.currentLocation, Game1.player);
                 Game1.stats.DaysPlayed = 32u;
-                bool available = GameStateQuery.CheckConditions("LOCATION_ACCESSIBLE Railroad", Game1.currentLocation, Game1.player);
-                return onCooldown && available;
+                bool unlocked = GameStateQuery.CheckConditions("LOCATION_ACCESSIBLE Railroad", Game1.currentLocation, Game1.player);
+                return locked && unlocked;
             }
             finally
             {
