@@ -84,10 +84,10 @@ namespace Pathoschild.Stardew.CentralStation
             bool progressionBehaves = ValidateProgressionLocksAndUnlocks();
             // Passes if at least one stop on any of the three networks survives the availability
             // filter.
-            bool destination = this.StopManager.GetAvailableStops(StopNetworks.Train | StopNetworks.Bus | StopNetworks.Boat).Any();
+            bool hasDestination = this.StopManager.GetAvailableStops(StopNetworks.Train | StopNetworks.Bus | StopNetworks.Boat).Any();
             bool returnWarp = HasReturnWarp(map, out _);
             // The map must also have at least three layers.
-            bool passed = locationRegistered && exactStops && exactConditions && progressionBehaves && destination
+            bool passed = locationRegistered && exactStops && exactConditions && progressionBehaves && hasDestination
                 && map.Layers.Count >= 3 && returnWarp;
             return new Dictionary<string, string>
             {
@@ -98,10 +98,10 @@ namespace Pathoschild.Stardew.CentralStation
                 ["ExactDefaultStops"] = exactStops.ToString(),
                 ["ProgressionConditions"] = exactConditions.ToString(),
                 ["ProgressionLocksAndUnlocks"] = progressionBehaves.ToString(),
-                ["MenuHasDestination"] = destination.ToString(),
+                ["MenuHasDestination"] = hasDestination.ToString(),
                 ["MapLayers"] = map.Layers.Count.ToString(),
                 ["ReturnWarp"] = returnWarp.ToString(),
-                ["LastAssertion"] = destination
+                ["LastAssertion"] = hasDestination
                     ? returnWarp ? "Central Station menu and owned return route are available." : "Central Station return route is missing."
                     : "Central Station has no destination that survives the ticket-menu availability filter.",
             };
