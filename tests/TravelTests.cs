@@ -12,7 +12,7 @@ namespace Tests
 {
     public sealed class TravelTests
     {
-        private const string Station = "dortatro.QuantumFarm.Travel_CentralStation";
+        private const string Station = TravelValidationApi.StationLocation;
 
         private static readonly Dictionary<string, StopModel> OtherModStops = new();
         private static readonly ModEntry Mod = StartMod();
